@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class Rate : View
+{
+	public void RateGame ()
+	{
+		AndroidJavaManager.Rate ();
+		SoundManager.Button ();
+	}
+	
+	public override void OnViewEnabled ()
+	{
+		// Hides the feature view while this prompt is open.
+		AndroidJavaManager.CloseFeatureView ();
+	}
+
+	public void Close ()
+	{
+		SoundManager.Button ();
+	}
+}
