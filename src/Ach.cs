@@ -1,4 +1,5 @@
 using UnityEngine;
+using UReact;
 
 [RequireComponent(typeof(ViewBinding))]
 public class Ach : View
@@ -43,5 +44,6 @@ public class Ach : View
     public void GoLevel ()
     {
         SoundManager.Button ();
+        ViewSwitcher.GetSwitcher ("VSwitcher").SwitchTo ("Level", true, true);
     }
 }

@@ -239,10 +239,12 @@ public class Cube : View
     public void GoLevel ()
     {
         SoundManager.Button ();
+        ViewSwitcher.GetSwitcher ("VSwitcher").SwitchTo ("Level", true, true);
     }
 
     public void GoPreview ()
     {
         SoundManager.Button ();
+        ViewSwitcher.GetSwitcher ("VSwitcher").SwitchTo ("Preview", true, true);
     }
 }

@@ -61,7 +61,7 @@ public class GameExit : View
 	public void No()
 	{
 		SoundManager.Button();
-		
+		Deactivate();
 	}
 	public void OnClick()
 	{

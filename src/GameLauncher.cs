@@ -20,7 +20,8 @@ public class GameLauncher : View
 		base.Initialize();
 		if(ActiveStore.ASModel<LevelModel>.Repository.Count() == 0)
 		{
-			for(int i = 0; i < GameContext.LevelMAX;i++)
+			// The tutorial (0) and levels 1..LevelMAX: the level screen reads up to LevelMAX.
+			for(int i = 0; i <= GameContext.LevelMAX;i++)
 			{
 				LevelModel l = new LevelModel();
 				l.Save();

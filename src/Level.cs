@@ -346,6 +346,13 @@ public class Level : View
 
 	}
 
+	void Update()
+	{
+		// The back key asks whether to leave the game.
+		if (Enabled && Input.GetKeyDown(KeyCode.Escape))
+			ViewSwitcher.GetSwitcher("VSwitcher").Show("GameExit", true, true);
+	}
+
 	/// <summary>
 	/// During the first-run tutorial, Play goes straight to the game. Otherwise it slides the main
 	/// card out and the level cards in.

@@ -112,7 +112,7 @@ public class MapManager : MonoBehaviour
         }
 
         Current.GetComponent<MapInfo>().Golds = goldsPos;
-        Current.GetComponent<MapInfo>().TS = Current.GetComponentsInChildren<Transform>().ToList();
+        Current.GetComponent<MapInfo>().TS = Current.GetComponentsInChildren<_T>().ToList();
     }
 
     /// <summary>

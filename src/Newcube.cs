@@ -2,7 +2,6 @@ using System.Collections;
 using System.Linq;
 using System;
 using System.Collections.Generic;
-using DormeVia.UmaUma;
 using UnityEngine;
 using UReact;
 

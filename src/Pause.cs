@@ -1,9 +1,4 @@
 using UnityEngine;
-using DormeVia.Music8;
-using Snow;
-using Simplejson;
-using InApps;
-using DormeVia.UmaUma;
 using UReact;
 
 public class Pause : View

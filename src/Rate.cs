@@ -1,4 +1,5 @@
 using UnityEngine;
+using UReact;
 
 public class Rate : View
 {
@@ -17,5 +18,6 @@ public class Rate : View
 	public void Close ()
 	{
 		SoundManager.Button ();
+		ViewSwitcher.GetSwitcher ("VSwitcher").SwitchTo ("Level", true, true);
 	}
 }

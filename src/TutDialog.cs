@@ -12,6 +12,7 @@ public class TutDialog : View
 	public void Close()
 	{
 		SoundManager.Button();
+		ViewSwitcher.GetSwitcher("VSwitcher").SwitchTo("Level", true, true);
 	}
 
 	public override void OnViewEnabled()
