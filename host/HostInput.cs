@@ -94,7 +94,7 @@ public static class HostInput
 		sb.AppendLine("screen " + (sw != null ? sw.CurrentViewId : ""));
 		foreach (View v in Views())
 		{
-			if (string.IsNullOrEmpty(v.Id) || v == sw || !Shown(v))
+			if (string.IsNullOrEmpty(v.Id) || v == sw || v is ViewAnimation || !Shown(v))
 				continue;
 			UILabel label = v.GetComponent<UILabel>();
 			UISprite sprite = v.GetComponent<UISprite>();
@@ -136,17 +136,24 @@ public static class HostInput
 		return shown != null ? shown.gameObject : null;
 	}
 
-	// Views hide by Enabled, not by deactivating their objects: a view is shown when it and every
-	// view above it are Enabled.
+	// Views hide by Enabled, not by deactivating their objects, or wait outside their parent for a
+	// slide (Level's cards at X 100%, AchDialog above the top): a view is shown when it and every
+	// view above it are Enabled and overlap their parents (centred, X and Y relative to them).
 	static bool Shown(View v)
 	{
 		for (Transform t = v.transform; t != null; t = t.parent)
 		{
 			View p = t.GetComponent<View>();
-			if (p != null && !p.Enabled)
+			if (p != null && (!p.Enabled || Outside(p.X, p.Width, true) || Outside(p.Y, p.Height, false)))
 				return false;
 		}
 		return true;
+	}
+
+	// Less than a thousandth of the parent in view counts as outside.
+	static bool Outside(ElementSize offset, ElementSize size, bool isWidth)
+	{
+		return Math.Abs(offset.Percent(isWidth)) > (1f + size.Percent(isWidth)) / 2f - 0.001f;
 	}
 
 	static bool Press(string id, bool down)

@@ -45,7 +45,7 @@ public class Cube : View
             OnViewEnabled ();
             CubeList.ForEach (e => e.Hide ());
         }
-        STEP *= CubeScale;
+        STEP = 4.2f * CubeScale;
         CubeList.ForEach (e => {
             e.transform.localScale *= CubeScale;
             e.transform.localPosition = new Vector3 (0, 0, CubeList.IndexOf (e) * STEP);

@@ -124,12 +124,12 @@ public class Game : View
 	public override void OnViewDisabled ()
 	{
 		isPlaying = false;
-		// The pause check runs only when leaving Game for a view other than End or Level, so
-		// finishing a level or going back to the level list does not pause the cube.
+		// The pause check runs only when leaving Game for a view other than End, Rate or Level, so
+		// finishing a level or the tutorial, or going back to the level list, does not pause the cube.
 		ProgressBar.SetRunOnlyOnce(true);
 		NewBest.Deactivate();
 		ViewSwitcher s = ViewSwitcher.GetSwitcher("VSwitcher");
-		if(CubeManager.Instance && s && s.PrevViewId == "Game" && s.CurrentViewId != "End" && s.CurrentViewId != "Level")
+		if(CubeManager.Instance && s && s.PrevViewId == "Game" && s.CurrentViewId != "End" && s.CurrentViewId != "Rate" && s.CurrentViewId != "Level")
 			CubeManager.Instance.Pause();
 		// Going to Pause only pauses the music so it can resume; any other target view stops all
 		// sounds.

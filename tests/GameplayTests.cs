@@ -311,5 +311,10 @@ public class GameplayTests : IDisposable
 		Assert.Equal("Rate", Shown);
 		Assert.Equal(1, GC.GetTutLevelModel().NormalProgress);
 		Assert.False(GC._IsTut);
+		// The next level starts afresh.
+		HostInput.Tap("Close");
+		HostInput.Wait(0.2f);
+		PlayLevel(1);
+		Assert.True(Z < 1);
 	}
 }
