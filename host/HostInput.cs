@@ -14,21 +14,11 @@ public static class HostInput
 	/// <summary>Press, one frame, release and click, one frame. False when no view has the Id.</summary>
 	public static bool Tap(string id)
 	{
-		GameObject go = Find(id);
-		if (go == null)
+		UIEventListener l;
+		if (!Down(id, out l))
 			return false;
-		UIEventListener l = NGUITools.FindInParents<UIEventListener>(go);
-		Input.SetMouseButton(0, true);
-		if (l != null && l.onPress != null)
-			l.onPress(l.gameObject, true);
-		if (l != null && l.onTouch != null)
-			l.onTouch(l.gameObject);
 		Engine.Frame();
-		if (l != null && l.onPress != null)
-			l.onPress(l.gameObject, false);
-		if (l != null && l.onClick != null)
-			l.onClick(l.gameObject);
-		Input.SetMouseButton(0, false);
+		Up(l, true);
 		Engine.Frame();
 		return true;
 	}
@@ -36,35 +26,64 @@ public static class HostInput
 	/// <summary>Press and keep the mouse button down until Release.</summary>
 	public static bool Hold(string id)
 	{
-		return Press(id, true);
+		UIEventListener l;
+		if (!Down(id, out l))
+			return false;
+		Engine.Frame();
+		return true;
 	}
 
 	public static bool Release(string id)
 	{
-		return Press(id, false);
+		GameObject go = Find(id);
+		if (go == null)
+			return false;
+		Up(NGUITools.FindInParents<UIEventListener>(go), false);
+		Engine.Frame();
+		return true;
 	}
 
 	/// <summary>Press, drag by dx pixels in five steps of one frame each, release.</summary>
 	public static bool Drag(string id, float dx)
 	{
-		GameObject go = Find(id);
-		if (go == null)
+		UIEventListener l;
+		if (!Down(id, out l))
 			return false;
-		UIEventListener l = NGUITools.FindInParents<UIEventListener>(go);
-		Input.SetMouseButton(0, true);
-		if (l != null && l.onPress != null)
-			l.onPress(l.gameObject, true);
 		for (int i = 0; i < 5; i++)
 		{
 			if (l != null && l.onDrag != null)
 				l.onDrag(l.gameObject, new Vector2(dx / 5f, 0f));
 			Engine.Frame();
 		}
-		if (l != null && l.onPress != null)
-			l.onPress(l.gameObject, false);
-		Input.SetMouseButton(0, false);
+		Up(l, false);
 		Engine.Frame();
 		return true;
+	}
+
+	// The mouse button goes down and the view's listener (on it or a parent, as NGUI's events
+	// reach the collider's owner) hears the press and the touch.
+	static bool Down(string id, out UIEventListener l)
+	{
+		l = null;
+		GameObject go = Find(id);
+		if (go == null)
+			return false;
+		l = NGUITools.FindInParents<UIEventListener>(go);
+		Input.SetMouseButton(0, true);
+		if (l != null && l.onPress != null)
+			l.onPress(l.gameObject, true);
+		if (l != null && l.onTouch != null)
+			l.onTouch(l.gameObject);
+		return true;
+	}
+
+	static void Up(UIEventListener l, bool click)
+	{
+		if (l != null && l.onPress != null)
+			l.onPress(l.gameObject, false);
+		if (click && l != null && l.onClick != null)
+			l.onClick(l.gameObject);
+		Input.SetMouseButton(0, false);
 	}
 
 	/// <summary>The key is down for one frame.</summary>
@@ -154,21 +173,6 @@ public static class HostInput
 	static bool Outside(ElementSize offset, ElementSize size, bool isWidth)
 	{
 		return Math.Abs(offset.Percent(isWidth)) > (1f + size.Percent(isWidth)) / 2f - 0.001f;
-	}
-
-	static bool Press(string id, bool down)
-	{
-		GameObject go = Find(id);
-		if (go == null)
-			return false;
-		UIEventListener l = NGUITools.FindInParents<UIEventListener>(go);
-		Input.SetMouseButton(0, down);
-		if (l != null && l.onPress != null)
-			l.onPress(l.gameObject, down);
-		if (down && l != null && l.onTouch != null)
-			l.onTouch(l.gameObject);
-		Engine.Frame();
-		return true;
 	}
 
 	// The active views of the scene in hierarchy order.

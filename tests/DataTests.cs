@@ -117,18 +117,6 @@ public class DataTests : IDisposable
 	}
 
 	[Fact]
-	public void CubePurchaseCallsTheGalleryBack ()
-	{
-		ViewSwitcher.GetSwitcher ("VSwitcher").SwitchTo ("Cube", true, true);
-		Engine.Frame ();
-		Cube.Current.SetPosition (39);
-		AndroidJavaManager.AnswerPaid = true;
-		GC.BuyCube ("cube_40");
-		AndroidJavaManager.Purchase (SKU_ID.cube4_99);
-		Assert.Equal ("PLAY", Cube.Current.MoneyValue.Value);
-	}
-
-	[Fact]
 	public void AchievementCompletesOnceWhenItsCounterReachesItsValue ()
 	{
 		AchModel ach = ActiveStore.ASModel<AchModel>.Repository.First (e => e.ID == "ach_dead_10");

@@ -4,7 +4,7 @@ using UnityEngine;
 namespace UReact
 {
 	/// <summary>
-	/// Creates the view tree from the layouts in Resources/Views (MainView.xml at the root) under the
+	/// Creates the view tree from the layouts in Resources/Views (GameLauncher.xml at the root) under the
 	/// UI panel root, and once the views have started pushes their bindings and runs all their change
 	/// handlers, so each view shows its first values and each screen hears whether it is shown.
 	///
