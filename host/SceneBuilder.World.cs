@@ -6,8 +6,6 @@ using UnityEngine;
 /// </summary>
 public static partial class SceneBuilder
 {
-	public static GameObject Player;
-
 	static partial void BuildWorld(Transform root)
 	{
 		var cam = Child(root, "Main Camera");
@@ -18,22 +16,22 @@ public static partial class SceneBuilder
 		cam.transform.eulerAngles = new Vector3(0, -90, 0);
 
 		// The player: 1 unit, feet p1 (front) and p2 (back), runs 8 units a second.
-		Player = Child(root, "Player");
-		Player.transform.position = Vector3.up * 0.5f;
-		Player.AddComponent<BoxCollider>();
-		Player.AddComponent<Rigidbody>();
-		Player.AddComponent<SimulateGravity>();
-		Player.AddComponent<UFO>();
-		Player.AddComponent<Bird>();
-		Player.AddComponent<Arrow>();
-		Player.AddComponent<Follow>();
-		Player.AddComponent<CubeManager>().ZSpeed = 8;
-		Child(Player.transform, "p1").transform.localPosition = new Vector3(0, -0.5f, 0.5f);
-		Child(Player.transform, "p2").transform.localPosition = new Vector3(0, -0.5f, -0.5f);
-		Child(Player.transform, "core");
-		Child(Player.transform, "propeller").AddComponent<Animation>();
-		Child(Player.transform, "smoke");
-		Child(Player.transform, "arrow");
+		var player = Child(root, "Player");
+		player.transform.position = Vector3.up * 0.5f;
+		player.AddComponent<BoxCollider>();
+		player.AddComponent<Rigidbody>();
+		player.AddComponent<SimulateGravity>();
+		player.AddComponent<UFO>();
+		player.AddComponent<Bird>();
+		player.AddComponent<Arrow>();
+		player.AddComponent<Follow>();
+		player.AddComponent<CubeManager>().ZSpeed = 8;
+		Child(player.transform, "p1").transform.localPosition = new Vector3(0, -0.5f, 0.5f);
+		Child(player.transform, "p2").transform.localPosition = new Vector3(0, -0.5f, -0.5f);
+		Child(player.transform, "core");
+		Child(player.transform, "propeller").AddComponent<Animation>();
+		Child(player.transform, "smoke");
+		Child(player.transform, "arrow");
 
 		var maps = Child(root, "MapManager").AddComponent<MapManager>();
 		maps.Parts = new List<Part>();

@@ -37,9 +37,7 @@ namespace UReact
 		/// <summary>The value of the key, or the default when it is missing.</summary>
 		public static TValue Get<TKey, TValue>(this Dictionary<TKey, TValue> dictionary, TKey key)
 		{
-			TValue value;
-			dictionary.TryGetValue(key, out value);
-			return value;
+			return dictionary.GetValueOrDefault(key);
 		}
 
 		/// <summary>The first view below this one (depth first) with that Id, or null.</summary>

@@ -45,7 +45,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, float> floats = new Dictionary<string, float>();
 		public void SetFloat(string property, float value) { floats[property] = value; }
-		public float GetFloat(string property) { float v; floats.TryGetValue(property, out v); return v; }
 	}
 
 	public class Renderer : Component

@@ -16,27 +16,25 @@ namespace UnityEngine
 	public static class Input
 	{
 		static HashSet<KeyCode> held = new HashSet<KeyCode>();
-		static Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>(), upFrame = new Dictionary<KeyCode, int>();
+		static Dictionary<KeyCode, int> downFrame = new Dictionary<KeyCode, int>();
 
-		// Stand-in: presses or releases a key between frames; GetKeyDown/GetKeyUp then answer true
+		// Stand-in: presses or releases a key between frames; GetKeyDown then answers true
 		// during the next Engine.Frame() only, GetKey for as long as it is held.
 		public static void SetKey(KeyCode key, bool down)
 		{
 			if (down == held.Contains(key)) return;
 			if (down) { held.Add(key); downFrame[key] = Time.frameCount + 1; }
-			else { held.Remove(key); upFrame[key] = Time.frameCount + 1; }
+			else held.Remove(key);
 		}
 		public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 
 		public static bool GetKey(KeyCode key) { return held.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { int f; return downFrame.TryGetValue(key, out f) && f == Time.frameCount; }
 		public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-		public static bool GetMouseButtonUp(int button) { int f; return upFrame.TryGetValue(KeyCode.Mouse0 + button, out f) && f == Time.frameCount; }
 
 		internal static void Reset()
 		{
-			held.Clear(); downFrame.Clear(); upFrame.Clear();
+			held.Clear(); downFrame.Clear();
 		}
 	}
 }

@@ -239,7 +239,6 @@ namespace UnityEngine
 		// Range(int, int) excludes max; Range(float, float) includes it.
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
-		public static void InitState(int seed) { rng = new System.Random(seed); }
 	}
 
 	internal struct Keyframe

@@ -52,7 +52,6 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Put(key, value); }
-		public static void SetFloat(string key, float value) { Put(key, value); }
 		public static void SetString(string key, string value) { Put(key, value); }
 
 		public static int GetInt(string key, int defaultValue = 0)
@@ -60,19 +59,12 @@ namespace UnityEngine
 			JsonElement v;
 			return Prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? (int)v.GetDouble() : defaultValue;
 		}
-		public static float GetFloat(string key, float defaultValue = 0)
-		{
-			JsonElement v;
-			return Prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
-		}
 		public static string GetString(string key, string defaultValue = "")
 		{
 			JsonElement v;
 			return Prefs.TryGetValue(key, out v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
 		}
 
-		public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
-		public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
 		public static void DeleteAll() { Prefs.Clear(); Save(); }
 
 		internal static void Reset() { prefs = null; }

@@ -91,7 +91,6 @@ namespace UnityEngine
 			Engine.ActiveChanged(go, before);
 		}
 
-		public Vector3 TransformPoint(Vector3 p) { return localToWorld.Point(p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { return localToWorld.Inverse().Point(p); }
 
 		// About the object's own axes.
