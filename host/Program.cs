@@ -34,6 +34,9 @@ public static class Program
 					else
 						Console.WriteLine("unknown key " + id);
 					break;
+				case "network":
+					Application.internetReachability = id == "on" ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+					break;
 				case "wait": HostInput.Wait(float.Parse(id, CultureInfo.InvariantCulture)); break;
 				case "screen": Console.Write(HostInput.Screen()); break;
 				case "quit": return;

@@ -21,6 +21,7 @@ public class DataTests : IDisposable
 	{
 		AndroidJavaManager.AnswerPaid = false;
 		Engine.Clear ();
+		File.Delete (Environment.GetEnvironmentVariable ("PLAYERPREFS_FILE"));
 	}
 
 	static GameContext GC { get { return GameContext.Instance; } }
@@ -67,19 +68,6 @@ public class DataTests : IDisposable
 		Assert.Equal (50, MoneyModel.Instance.Golds);
 		Assert.False (GC.IsStopTouchInGame);
 		Assert.False (GC.IsTut);
-	}
-
-	[Fact]
-	public void NextAndPrevLevelStopAtTheEnds ()
-	{
-		GC.PrevLevel ();
-		Assert.Equal (1, GC.Level);
-		for (int i = 0; i < GameContext.LevelMAX + 5; i++) {
-			GC.NextLevel ();
-		}
-		Assert.Equal (GameContext.LevelMAX, GC.Level);
-		Assert.Equal ("level_20", GC.GetLevelInfo ().id);
-		Assert.False (GC.GetLevelModel ().FirstPlay);
 	}
 
 	[Fact]

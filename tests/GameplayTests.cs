@@ -24,6 +24,7 @@ public class GameplayTests : IDisposable
 	{
 		Time.timeScale = 1;
 		Engine.Clear();
+		File.Delete(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE"));
 	}
 
 	static CubeManager CM { get { return CubeManager.Instance; } }

@@ -31,6 +31,7 @@ public class ScreensTests : IDisposable
 		Console.SetOut(console);
 		AndroidJavaManager.AnswerPaid = false;
 		Engine.Clear();
+		File.Delete(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE"));
 	}
 
 	static GameContext GC { get { return GameContext.Instance; } }
@@ -126,10 +127,16 @@ public class ScreensTests : IDisposable
 		Tap("RightBtn");
 		Assert.Equal(10, GC.Level);
 		Assert.True(Shown("LevelPackage"));
+		Tap("Buy");
+		Assert.True(Shown("LevelPackage"));
 		Tap("Close");
 		Assert.False(Shown("LevelPackage"));
+		Tap("RightBtn");
+		AndroidJavaManager.AnswerPaid = true;
+		Tap("Buy");
+		Assert.False(Shown("LevelPackage"));
+		Assert.True(GC.UnlockAllLevels);
 
-		GC.UnlockAllLevels = true;
 		Tap("RightBtn", 0.5f);
 		Assert.Equal(LevelName(11), Text("TitleLabel"));
 		GC.Level = GameContext.LevelMAX - 1;

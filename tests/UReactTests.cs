@@ -29,6 +29,7 @@ public class UReactTests : IDisposable
 	public void Dispose()
 	{
 		Engine.Clear();
+		File.Delete(Environment.GetEnvironmentVariable("PLAYERPREFS_FILE"));
 	}
 
 	static View Find(string id)

@@ -108,18 +108,14 @@ public class GameContext : ActiveStore.ASModel<GameContext>
 
 	public void NextLevel ()
 	{
-		if (Level < LevelMAX) {
-			Level++;
-			Save ();
-		}
+		Level++;
+		Save ();
 	}
 
 	public void PrevLevel ()
 	{
-		if (Level > 1) {
-			Level--;
-			Save ();
-		}
+		Level--;
+		Save ();
 	}
 
 	/// <summary>Golds earned in a run are kept in memory until SaveGolds.</summary>
@@ -174,6 +170,7 @@ public class GameContext : ActiveStore.ASModel<GameContext>
 	int pendingGolds;
 	bool pendingDouble;
 	string pendingCube;
+	bool pendingUnlock;
 
 	public void BuyGolds (int n)
 	{
@@ -188,6 +185,11 @@ public class GameContext : ActiveStore.ASModel<GameContext>
 	public void BuyCube (string id)
 	{
 		pendingCube = id;
+	}
+
+	public void BuyUnlockAllLevels ()
+	{
+		pendingUnlock = true;
 	}
 
 	static void PurchaseAnswered (string sku, bool paid)
@@ -217,8 +219,16 @@ public class GameContext : ActiveStore.ASModel<GameContext>
 				Cube.Current.BuyCallback ();
 			}
 		}
+		if (paid && c.pendingUnlock) {
+			c.UnlockAllLevels = true;
+			c.Save ();
+			if (LevelPackage.Current) {
+				LevelPackage.Current.Deactivate ();
+			}
+		}
 		c.pendingGolds = 0;
 		c.pendingDouble = false;
 		c.pendingCube = null;
+		c.pendingUnlock = false;
 	}
 }

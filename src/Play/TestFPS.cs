@@ -4,7 +4,7 @@ using UnityEngine;
 public class TestFPS : MonoBehaviour
 {
 	public GameObject Label;
-	float time;
+	double time; // a float sum of 60 frames of 1/60 s stays under 1
 	int frames;
 
 	void Update()

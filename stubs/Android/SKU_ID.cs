@@ -11,4 +11,5 @@ public static class SKU_ID
 	public const string cube1_99 = "cube1_99";
 	public const string cube2_99 = "cube2_99";
 	public const string cube4_99 = "cube4_99";
+	public const string unlock_all_levels = "unlock_all_levels";
 }

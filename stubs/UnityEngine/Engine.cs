@@ -229,7 +229,7 @@ namespace UnityEngine
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static string loadedLevelName { get { return "Main"; } }
-		// Stand-in: settable by a test; NotReachable otherwise.
+		// Stand-in: the device's connection, set by a test or the host's network command; NotReachable otherwise.
 		public static NetworkReachability internetReachability = NetworkReachability.NotReachable;
 		// Stand-in: Quit() only sets this flag; the host stops when it sees it.
 		public static bool QuitRequested;

@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine API (UnityEngine.Transform: the parent/child hierarchy with local and
 // world position, rotation and scale). The actual engine is not on this machine.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform parentT;
 		internal List<Transform> children = new List<Transform>();
@@ -107,7 +106,5 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public int GetChildCount() { return children.Count; }
 		public Transform GetChild(int index) { return children[index]; }
-
-		public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 	}
 }
