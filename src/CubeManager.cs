@@ -605,9 +605,9 @@ public class CubeManager : MonoBehaviour
         else if (other.transform.position.y > this.transform.position.y)
         {
 			_.Log("other.transform.eulerAngles.x:", other.transform.eulerAngles.x);
-            // Only obstacles rotated to 270 or -90 degrees on x, sitting 0.5 above, count as
-            // ceiling contact.
-            if (other.transform.eulerAngles.x == 270 || other.transform.eulerAngles.x == -90)
+            // Only obstacles rotated to 270 (that is -90) degrees on x, within 0.01, sitting 0.5
+            // above, count as ceiling contact.
+            if (Mathf.Abs(Mathf.DeltaAngle(other.transform.eulerAngles.x, 270)) < 0.01f)
             {
                 if (other_pInfo.IsObstacle)
                 {
@@ -626,8 +626,8 @@ public class CubeManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Steps back one checkpoint, which is bound to key X. With one or no checkpoints left, it
-    /// returns to the origin in gravity mode.
+    /// Steps back one checkpoint, which is bound to key X while a practice run plays. With one or
+    /// no checkpoints left, it returns to the origin in gravity mode.
     /// </summary>
     public void PrevRevivePoint()
     {
@@ -674,7 +674,7 @@ public class CubeManager : MonoBehaviour
 
     void Update()
     {
-        if (Input.GetKeyDown(KeyCode.X))
+        if (Input.GetKeyDown(KeyCode.X) && IsPlaying && IsPractice)
         {
             PrevRevivePoint();
         }

@@ -84,9 +84,10 @@ public class DynamicNavMeshAgent : MonoBehaviour
                     Vector3 oldAngle = this.transform.eulerAngles;
                     this.transform.LookAt(target);
                     Vector3 newAngle = this.transform.eulerAngles;
-                    // Turns under 10 degrees snap. Larger ones blend over 200 frames at 0.005 per
-                    // frame, not over time, and path is not rechecked during the turn.
-                    if (Mathf.Abs(oldAngle.y - newAngle.y) < 10f)
+                    // Turns under 10 degrees, the short way round, snap. Larger ones blend over
+                    // 200 frames at 0.005 per frame, not over time, and path is not rechecked
+                    // during the turn.
+                    if (Mathf.Abs(Mathf.DeltaAngle(oldAngle.y, newAngle.y)) < 10f)
                     {
                         this.transform.LookAt(target);
                         this.transform.eulerAngles = new Vector3(0, this.transform.eulerAngles.y, 0);
@@ -109,11 +110,14 @@ public class DynamicNavMeshAgent : MonoBehaviour
                     this.transform.LookAt(target);
                     this.transform.eulerAngles = new Vector3(0, this.transform.eulerAngles.y, 0);
                 }
-                // Waypoints are never removed here. Near path[1], the agent steps one unit forward
-                // over 1/speed seconds (speed 2 gives 0.5 s). The path only advances when
-                // SetDestination recomputes it.
-                if ((target - this.transform.position).magnitude < 0.5f)
+                // Near path[1] (or within stoppingDistance of the last one) that waypoint becomes
+                // the current spot. Toward a further waypoint the agent steps one unit forward over
+                // 1/speed seconds (speed 2 gives 0.5 s); at the last one it stops. A slow turn
+                // yields, so Stop may have cleared the path meanwhile.
+                if ((target - this.transform.position).magnitude < (path != null && path.Count == 2 ? Mathf.Max(stoppingDistance, 0.5f) : 0.5f))
                 {
+                    if (path != null)
+                        path.RemoveAt(0);
                     Vector3 start = this.transform.position;
                     Vector3 end = start + this.transform.forward;
                     float t = 0;
@@ -178,7 +182,7 @@ public class DynamicNavMeshAgent : MonoBehaviour
     public bool PointIsOut(Vector3 target)
     {
         List<Vector3> path = this.Seek(this.transform.position, target);
-        if (path.Count() == 0)
+        if (path == null || path.Count() == 0)
         {
             return true;
         }

@@ -35,8 +35,8 @@ public class GameLauncher : View
 				CubeModel c = new CubeModel();
                 c.ID = StaticStore<CubeInfo>.Load().Infos[i].id;
 				c.Save();
-				// Only the first cube starts owned. Bought is set after Save, so the saved record
-				// may not include it.
+				// Only the first cube starts owned. Bought is set after Save; the next cube's Save
+				// writes the whole repository, so it is kept.
 				if(i == 0)
 				{
 					c.Bought = true;

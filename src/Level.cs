@@ -369,14 +369,14 @@ public class Level : View
             return;
         }
 
-        // All slide actions refuse input while their animation is running, so overlapping slides
+        // All slide actions refuse input while any slide is running, so overlapping slides
         // cannot corrupt the card positions.
-        if (P100ToZ0Animation.IsAnimationRunning)
+        if (P100ToZ0Animation.IsAnimationRunning || N100ToZ0Animation.IsAnimationRunning)
         {
             return;
         }
 
-        if (Z0ToN100Animation.IsAnimationRunning)
+        if (Z0ToN100Animation.IsAnimationRunning || Z0ToP100Animation.IsAnimationRunning)
         {
             return;
         }
@@ -413,12 +413,12 @@ public class Level : View
 
     public void Back()
     {
-        if (N100ToZ0Animation.IsAnimationRunning)
+        if (N100ToZ0Animation.IsAnimationRunning || P100ToZ0Animation.IsAnimationRunning)
         {
             return;
         }
 
-        if (Z0ToP100Animation.IsAnimationRunning)
+        if (Z0ToP100Animation.IsAnimationRunning || Z0ToN100Animation.IsAnimationRunning)
         {
             return;
         }
@@ -469,12 +469,12 @@ public class Level : View
 
     public void Left()
     {
-        if (N100ToZ0Animation.IsAnimationRunning)
+        if (N100ToZ0Animation.IsAnimationRunning || P100ToZ0Animation.IsAnimationRunning)
         {
             return;
         }
 
-        if (Z0ToP100Animation.IsAnimationRunning)
+        if (Z0ToP100Animation.IsAnimationRunning || Z0ToN100Animation.IsAnimationRunning)
         {
             return;
         }
@@ -530,12 +530,12 @@ public class Level : View
 
 	public void Right()
     {
-        if (P100ToZ0Animation.IsAnimationRunning)
+        if (P100ToZ0Animation.IsAnimationRunning || N100ToZ0Animation.IsAnimationRunning)
         {
             return;
         }
 
-        if (Z0ToN100Animation.IsAnimationRunning)
+        if (Z0ToN100Animation.IsAnimationRunning || Z0ToP100Animation.IsAnimationRunning)
         {
             return;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Xml.Linq;
@@ -292,9 +293,7 @@ public class MapCacheManager : MonoBehaviour
 
             if (j == '.')
             {
-                var k = str[i + 1];
-
-                if (!char.IsDigit(k))
+                if (i + 1 == str.Length || !char.IsDigit(str[i + 1]))
                 {
                     break;
                 }
@@ -308,7 +307,7 @@ public class MapCacheManager : MonoBehaviour
 
         var s = str.Substring(1, i - 1);
 
-        return float.Parse(s);
+        return float.Parse(s, CultureInfo.InvariantCulture);
     }
 
     void parseMap()
@@ -319,7 +318,8 @@ public class MapCacheManager : MonoBehaviour
         // piece.
         var ps = Prefix + "," + Maps.Trim() + "," + Suffix;
 
-        List<string> Playgrounds = ps.Split(',').ToList();
+        // Empty tokens, from a comma at either end of Maps or an empty Maps, are dropped.
+        List<string> Playgrounds = ps.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
         bool bottom = true;
 
@@ -363,10 +363,10 @@ public class MapCacheManager : MonoBehaviour
             }
             else
             {
-                // "R" entries add no part.
+                // "R" entries add no part; two covers the "R" and its comma.
                 if (str == "R")
                 {
-
+                    stringPos += 2;
                 }
                 else
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Builds a runner level from the comma-separated Maps string, wrapped in Prefix and Suffix, into
@@ -170,9 +171,7 @@ public class MapManager : MonoBehaviour
             var p = str[i];
             if (p == '.')
             {
-                // A '.' as the last character would read past the end of the string.
-                var q = str[i + 1];
-                if (!char.IsDigit(q))
+                if (i + 1 == str.Length || !char.IsDigit(str[i + 1]))
                 {
                     break;
                 }
@@ -182,7 +181,7 @@ public class MapManager : MonoBehaviour
         }
 
         var result = str.Substring(1, i - 1);
-        return float.Parse(result);
+        return float.Parse(result, CultureInfo.InvariantCulture);
     }
 
     void parseMap()
@@ -205,7 +204,8 @@ public class MapManager : MonoBehaviour
 
         string maps = Prefix + "," + Maps.Trim() + "," + Suffix;
 
-        var lines = maps.Split(',').ToList();
+        // A comma at either end of Maps, or an empty Maps, leaves an empty token, which is dropped.
+        var lines = maps.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
         // isA decides whether coins are placed. H toggles it, and P01 and E01 turn it off until
         // another H appears.
@@ -269,8 +269,9 @@ public class MapManager : MonoBehaviour
             else if(line == "R")
             {
                 // "R" adds no Part, but it still takes an index, so the columns after it shift by
-                // one.
+                // one. Two covers the "R" and its comma.
                 Current.GetComponent<MapInfo>().Reverse = true;
+                stringPos += 2;
             }
             else
             {

@@ -504,7 +504,7 @@ public class View : MonoBehaviour
         {
             Debug.LogError(string.Format("[UReact] {0}: Unable to assign view action handler \"{1}.{2}()\" to view action \"{3}\". View action not found.",
                 this.name,
-                this.ParentView.ViewTypeName,
+                this.ParentView ? this.ParentView.ViewTypeName : "",
                 entry.ViewActionHandlerName,
                 entry.ViewActionFieldName));
         }
@@ -918,17 +918,17 @@ public class View : MonoBehaviour
         if (!_changeHandlerMethods.ContainsKey(name))
         {
             System.Reflection.MethodInfo methodInfo = null;
-            if (!ChangeHandlerCache.ContainsKey(name))
+            // The lookup is on the runtime type. The static cache is keyed by type and name and
+            // shared by every view instance, including a lookup that found nothing.
+            string key = GetType().FullName + "." + name;
+            if (!ChangeHandlerCache.ContainsKey(key))
             {
-                // The lookup is on typeof(View), not on the runtime type. The static cache is
-                // keyed by name alone and shared by every view instance, including a lookup that
-                // found nothing.
-                methodInfo = typeof(View).GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                ChangeHandlerCache[name] = methodInfo;
+                methodInfo = GetType().GetMethod(name, System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+                ChangeHandlerCache[key] = methodInfo;
             }
             else
             {
-                methodInfo = ChangeHandlerCache[name];
+                methodInfo = ChangeHandlerCache[key];
             }
             _changeHandlerMethods.Add(name, methodInfo);
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -103,6 +104,24 @@ public class GameplayTests : IDisposable
 		MM.Recycling();
 		Assert.Equal(pooled + 1, holder.transform.childCount);
 		Assert.Empty(MM.PartGos);
+
+		// A device with a decimal comma reads the same offsets; a stray comma at either end of the
+		// map string adds nothing, in the map and in the pool's count.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			MM.Maps = MapCacheManager.Instance.Maps = ",A01#0.5!1.5,";
+			MM.Gen();
+			MapCacheManager.Instance.Gen();
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+		Part a01 = MM.Parts.Single(p => p.Name == "A01");
+		Assert.Equal(new[] { 12f, 0.5f, 1.5f }, new[] { a01.Index, a01.X, a01.Y });
+		Assert.Equal(1, MapCacheManager.Instance.PartNums["A01"]);
 	}
 
 	[Fact]

@@ -54,6 +54,12 @@ public class NavMeshTests
 		}
 		Assert.True(arrived);
 		Assert.False(agent.IsOut);
+		// Left with its path set, it stays at the destination.
+		for (int f = 0; f < 60; f++)
+		{
+			Engine.Frame();
+			Assert.True((agent.transform.position - dest).magnitude < 0.5f);
+		}
 
 		agent.Stop();
 		Vector3 stopped = agent.transform.position;
@@ -86,6 +92,28 @@ public class NavMeshTests
 		for (int f = 0; f < 10; f++) Engine.Frame();
 		agent.SetDestination(island);
 		Assert.True(agent.IsOut);
+
+		// With no mesh yet every point is out.
+		Assert.True(new GameObject("bare").AddComponent<DynamicNavMeshAgent>().PointIsOut(island));
+	}
+
+	[Fact]
+	public void Agent_SlowTurnOverNorthSnapsAndStopsAtItsStoppingDistance()
+	{
+		// Facing 355 degrees, the destination lies at about 4 degrees: a small turn, so it snaps
+		// and walks at once.
+		DynamicNavMeshAgent agent = MakeAgent();
+		agent.IsSlowRotation = true;
+		agent.stoppingDistance = 2;
+		agent.transform.position = new Vector3(9, 0, 1.5f);
+		agent.transform.eulerAngles = new Vector3(0, 355, 0);
+		for (int f = 0; f < 10; f++) Engine.Frame();
+		Vector3 dest = new Vector3(9.5f, 0, 9);
+		agent.SetDestination(dest);
+		for (int f = 0; f < 10; f++) Engine.Frame();
+		Assert.True(agent.transform.position.z > 2f);
+		for (int f = 0; f < 300; f++) Engine.Frame();
+		Assert.InRange((agent.transform.position - dest).magnitude, 1.5f, 2f);
 	}
 
 	static NavEditArea Outline(params float[] xz)

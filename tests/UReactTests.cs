@@ -94,7 +94,19 @@ public class UReactTests : IDisposable
 		Assert.Equal(UIWidget.Pivot.Left, exit.YesImage.GetComponent<UIWidget>().pivot);
 		Assert.Equal(0.5f, exit.YesImage.GetComponent<UIWidget>().alpha);
 		Assert.Equal(0.5f, exit.GetValue("YesImage.Alpha"));
+
+		// A view class's own queued handler runs, also when another class has one of that name.
+		Counter counter = new GameObject("counter").AddComponent<Counter>();
+		Tally tally = new GameObject("tally").AddComponent<Tally>();
+		new ChangeHandlerValueObserver(counter, "Counted", false).Notify(null, null);
+		new ChangeHandlerValueObserver(tally, "Counted", false).Notify(null, null);
+		counter.TriggerChangeHandlers();
+		tally.TriggerChangeHandlers();
+		Assert.Equal(new[] { 1, 1 }, new[] { counter.Runs, tally.Runs });
 	}
+
+	class Counter : View { public int Runs; void Counted() { Runs++; } }
+	class Tally : View { public int Runs; void Counted() { Runs++; } }
 
 	[Fact]
 	public void BindingsCarryValuesBothWaysFormattedNegatedLocalOrOneWay()

@@ -198,14 +198,15 @@ namespace UnityEngine
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return v < 0 ? 0 : v > 1 ? 1 : v; }
 		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-		// Turns the short way round.
-		public static float LerpAngle(float a, float b, float t)
+		// The short way round from a to b, -180..180.
+		public static float DeltaAngle(float a, float b)
 		{
 			float d = (b - a) % 360f;
 			if (d < 0) d += 360f;
 			if (d > 180f) d -= 360f;
-			return a + d * Clamp01(t);
+			return d;
 		}
+		public static float LerpAngle(float a, float b, float t) { return a + DeltaAngle(a, b) * Clamp01(t); }
 	}
 
 	public struct Color
