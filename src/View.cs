@@ -134,7 +134,7 @@ public class View : MonoBehaviour
     /// a chain stops after depth hops and returns the last non-owner data found. The default lets
     /// the chain run to its end.
     /// </summary>
-    public ViewFieldData GetViewFieldData(string viewField, int depth = 2147483647)
+    public ViewFieldData GetViewFieldData(string viewField, int depth = int.MaxValue)
     {
         ViewTypeData typeData = this.ViewTypeData;
         string mappedViewField = typeData.GetMappedViewField(viewField);
@@ -401,15 +401,15 @@ public class View : MonoBehaviour
 
     internal void InitEventSystemTriggers()
     {
-        var eventListner = GetComponent<UIEventListener>();
-        if (eventListner != null)
+        var eventListener = GetComponent<UIEventListener>();
+        if (eventListener != null)
         {
             _eventSystemViewActions.ForEach((e) =>
             {
                 switch (e.EventTriggerType)
                 {
                     case EventTriggerType.Click:
-                        eventListner.onClick += (go) =>
+                        eventListener.onClick += (go) =>
                         {
                         	// Clicks are dropped while ViewPresenter.clickdelay is above zero.
                         	// Each accepted click sets it to 0.2 for all views, so a second click
@@ -421,73 +421,73 @@ public class View : MonoBehaviour
                         };
                         break;
                     case EventTriggerType.DoubleClick:
-                        eventListner.onDoubleClick += (go) =>
+                        eventListener.onDoubleClick += (go) =>
                         {
                             e.Trigger(new UReact.Views.VoidActionData { go = go });
                         };
                         break;
                     case EventTriggerType.Drag:
-                        eventListner.onDrag += (go, delta) =>
+                        eventListener.onDrag += (go, delta) =>
                         {
                             e.Trigger(new UReact.Views.Vector2ActionData { go = go, delta = delta });
                         };
                         break;
                     case EventTriggerType.DragOut:
-                        eventListner.onDragOut += (go) =>
+                        eventListener.onDragOut += (go) =>
                         {
                             e.Trigger(new UReact.Views.VoidActionData { go = go });
                         };
                         break;
                     case EventTriggerType.DragOver:
-                        eventListner.onDragOver += (go) =>
+                        eventListener.onDragOver += (go) =>
                         {
                             e.Trigger(new UReact.Views.VoidActionData { go = go });
                         };
                         break;
                     case EventTriggerType.DragStart:
-                        eventListner.onDragStart += (go) =>
+                        eventListener.onDragStart += (go) =>
                         {
                             e.Trigger(new UReact.Views.VoidActionData { go = go });
                         };
                         break;
                     case EventTriggerType.Drop:
-                        eventListner.onDrop += (go, dragGo) =>
+                        eventListener.onDrop += (go, dragGo) =>
                         {
                             e.Trigger(new UReact.Views.GameObjectActionData { go = go, draggedObject = dragGo });
                         };
                         break;
                     case EventTriggerType.Hover:
-                        eventListner.onHover += (go, state) =>
+                        eventListener.onHover += (go, state) =>
                         {
                             e.Trigger(new UReact.Views.BoolActionData { go = go, state = state });
                         };
                         break;
                     case EventTriggerType.Key:
-                        eventListner.onKey += (go, key) =>
+                        eventListener.onKey += (go, key) =>
                         {
                             e.Trigger(new UReact.Views.KeyCodeActionData { go = go, key = key });
                         };
                         break;
                     case EventTriggerType.Press:
-                        eventListner.onPress += (go, state) =>
+                        eventListener.onPress += (go, state) =>
                         {
                             e.Trigger(new UReact.Views.BoolActionData { go = go, state = state });
                         };
                         break;
                     case EventTriggerType.Scroll:
-                        eventListner.onScroll += (go, delta) =>
+                        eventListener.onScroll += (go, delta) =>
                         {
                             e.Trigger(new UReact.Views.FloatActionData { go = go, delta = delta });
                         };
                         break;
                     case EventTriggerType.Select:
-                        eventListner.onSelect += (go, state) =>
+                        eventListener.onSelect += (go, state) =>
                         {
                             e.Trigger(new UReact.Views.BoolActionData { go = go, state = state });
                         };
                         break;
                     case EventTriggerType.Touch:
-                        eventListner.onTouch += (go) =>
+                        eventListener.onTouch += (go) =>
                         {
                             e.Trigger(new UReact.Views.VoidActionData { go = go });
                         };
@@ -770,7 +770,7 @@ public class View : MonoBehaviour
             }
             else
             {
-                bool flag = false;
+                bool isFormatString = false;
                 // A format string is built when there is more than one match, when the match does
                 // not cover the whole binding string, or when a format group is present. Otherwise
                 // the binding stays a plain single binding. Each match is replaced in order by
@@ -785,85 +785,82 @@ public class View : MonoBehaviour
                         matchCount++;
                         return "{" + result + x.Groups["format"] + "}";
                     });
-                    flag = true;
+                    isFormatString = true;
                     bindingValueObserver.BindingType = BindingType.MultiBindingFormatString;
                     bindingValueObserver.FormatString = formatString;
                 }
                 foreach (System.Text.RegularExpressions.Match match in list)
                 {
                     var text = match.Groups["field"].Value.Trim();
-                    bool flag2;
-                    bool flag3;
-                    bool flag4;
-                    bool flag5;
-                    var path = ParseBindingString(text, out flag2, out flag3, out flag4, out flag5);
+                    bool isLocalField;
+                    bool isNegatedField;
+                    bool isOneWay;
+                    bool isResource;
+                    var path = ParseBindingString(text, out isLocalField, out isNegatedField, out isOneWay, out isResource);
                     // A "#" prefix resolves the source path on this view. Without it, the path
                     // resolves on ComponentParentView, so that view must be set for non-local
                     // bindings.
-                    var view = flag2 ? this : ComponentParentView;
-                    var viewFieldData2 = view.GetViewFieldData(path);
+                    var view = isLocalField ? this : ComponentParentView;
+                    var sourceViewFieldData = view.GetViewFieldData(path);
                     view.BindingFields.Add(path);
-                    if (viewFieldData2 == null)
+                    if (sourceViewFieldData == null)
                     {
                         Debug.LogError(string.Format("[UReact] {0}: Unable to assign binding \"{1}\" to view field \"{2}\". Source binding view field \"{3}\" not found.", name, viewFieldBinding, viewField, path));
                         return;
                     }
-                    bindingValueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData2, flag3));
-                    viewFieldData2.RegisterValueObserver(bindingValueObserver);
+                    bindingValueObserver.Sources.Add(new ViewFieldBindingSource(sourceViewFieldData, isNegatedField));
+                    sourceViewFieldData.RegisterValueObserver(bindingValueObserver);
                     // For a single, two-way binding (not multi, no "=" prefix), a second observer
                     // is registered on the target field that writes back into the source. Values
                     // then flow both ways. The negation flag is passed on so "!" applies in both
                     // directions.
-                    if (!flag && !flag4)
+                    if (!isFormatString && !isOneWay)
                     {
                         bindingValueObserver.BindingType = BindingType.SingleBinding;
                         var valueObserver = new BindingValueObserver();
                         valueObserver.BindingType = BindingType.SingleBinding;
-                        valueObserver.Target = viewFieldData2;
-                        valueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData, flag3));
+                        valueObserver.Target = sourceViewFieldData;
+                        valueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData, isNegatedField));
                         viewFieldData.RegisterValueObserver(valueObserver);
                         AddValueObserver(valueObserver);
                         // When the source is local ("#") and the target field resolves to this
                         // same view, the source is marked to propagate first in PropagateBindings.
-                        if (flag2 && viewFieldData.TargetView == view)
-                            viewFieldData2.PropagateFirst = true;
+                        if (isLocalField && viewFieldData.TargetView == view)
+                            sourceViewFieldData.PropagateFirst = true;
                     }
                 }
             }
         }
         else
         {
-            string str = ViewFieldBinding.SimpleMatch(viewFieldBinding);
-            bool flag = false;
-            var text = str.Trim();
-            bool flag2;
-            bool flag3;
-            bool flag4;
-            bool flag5;
-            var path = ParseBindingString(text, out flag2, out flag3, out flag4, out flag5);
-            var view = flag2 ? this : ComponentParentView;
-            var viewFieldData2 = view.GetViewFieldData(path);
+            var text = ViewFieldBinding.SimpleMatch(viewFieldBinding).Trim();
+            bool isLocalField;
+            bool isNegatedField;
+            bool isOneWay;
+            bool isResource;
+            var path = ParseBindingString(text, out isLocalField, out isNegatedField, out isOneWay, out isResource);
+            var view = isLocalField ? this : ComponentParentView;
+            var sourceViewFieldData = view.GetViewFieldData(path);
             view.BindingFields.Add(path);
-            if (viewFieldData2 == null)
+            if (sourceViewFieldData == null)
             {
                 Debug.LogError(string.Format("[UReact] {0}: Unable to assign binding \"{1}\" to view field \"{2}\". Source binding view field \"{3}\" not found.", name, viewFieldBinding, viewField, path));
                 return;
             }
-            bindingValueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData2, flag3));
-            viewFieldData2.RegisterValueObserver(bindingValueObserver);
-            // In this branch flag is always false, so only the "=" prefix prevents the reverse
-            // observer.
-            if (!flag && !flag4)
+            bindingValueObserver.Sources.Add(new ViewFieldBindingSource(sourceViewFieldData, isNegatedField));
+            sourceViewFieldData.RegisterValueObserver(bindingValueObserver);
+            // Here only the "=" prefix prevents the reverse observer.
+            if (!isOneWay)
             {
                 bindingValueObserver.BindingType = BindingType.SingleBinding;
                 var valueObserver = new BindingValueObserver();
                 valueObserver.BindingType = BindingType.SingleBinding;
-                valueObserver.Target = viewFieldData2;
-                valueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData, flag3));
+                valueObserver.Target = sourceViewFieldData;
+                valueObserver.Sources.Add(new ViewFieldBindingSource(viewFieldData, isNegatedField));
                 viewFieldData.RegisterValueObserver(valueObserver);
                 AddValueObserver(valueObserver);
-                if (flag2 && viewFieldData.TargetView == view)
-                    viewFieldData2.PropagateFirst = true;
+                if (isLocalField && viewFieldData.TargetView == view)
+                    sourceViewFieldData.PropagateFirst = true;
             }
         }
         AddValueObserver(bindingValueObserver);
@@ -995,17 +992,17 @@ public class View : MonoBehaviour
 
     protected string GetMappedViewField<TField>(System.Linq.Expressions.Expression<System.Func<TField>> expression)
     {
-        string text = expression.ToString();
-        string text2 = _expressionViewField.Get(text);
-        if (text2 == null)
+        string expressionText = expression.ToString();
+        string viewField = _expressionViewField.Get(expressionText);
+        if (viewField == null)
         {
             // Takes the text after the first ")." of the expression's string form. For example, a
             // closure field access printed as "() => value(MyView).Enabled" yields "Enabled". The
             // result is cached per expression text.
-            text2 = text.Substring(text.IndexOf(").") + 2);
-            _expressionViewField.Add(text, text2);
+            viewField = expressionText.Substring(expressionText.IndexOf(").") + 2);
+            _expressionViewField.Add(expressionText, viewField);
         }
-        return text2;
+        return viewField;
     }
 
     protected object GetValue<TField>(System.Linq.Expressions.Expression<System.Func<TField>> expression)
@@ -1100,7 +1097,6 @@ public class View : MonoBehaviour
         if (immediate)
             EnabledChanged.Trigger(new UReact.Views.EnabledChangedActionData { Enabled = true });
         this.SetValue(() => Enabled, true);
-        this.handleUpdateEnable = true;
         this.handleUpdateEnable = true;
         this.ForEachChild<View>((x =>
               {
@@ -1210,7 +1206,7 @@ public class View : MonoBehaviour
     {
         get
         {
-            return (float)Screen.width;
+            return Screen.width;
         }
     }
 
@@ -1218,7 +1214,7 @@ public class View : MonoBehaviour
     {
         get
         {
-            return (float)Screen.height;
+            return Screen.height;
         }
     }
 
@@ -1243,17 +1239,17 @@ public class View : MonoBehaviour
         if (ParentView)
         {
             Vector2 result = UReact.ValueConverters.UIAnchorSideValueConverter.Convert(_uiAnchor.relativeOffset, _uiAnchor.side, UIAnchor.Side.TopLeft);
-            Vector2 vector2 = ParentView.ActualOffset(UIAnchor.Side.TopLeft);
-            result.x = result.x * ParentView.ActualWidth + (vector2.x - ParentView.ActualWidth / 2f);
+            Vector2 parentOffset = ParentView.ActualOffset(UIAnchor.Side.TopLeft);
+            result.x = result.x * ParentView.ActualWidth + (parentOffset.x - ParentView.ActualWidth / 2f);
             // y adds half the height where x subtracts half the width, because the vertical axis
             // runs the other way.
-            result.y = result.y * ParentView.ActualHeight + (vector2.y + ParentView.ActualHeight / 2f);
+            result.y = result.y * ParentView.ActualHeight + (parentOffset.y + ParentView.ActualHeight / 2f);
             return UReact.ValueConverters.UIAnchorSideValueConverter.Convert(result, UIAnchor.Side.TopLeft, side);
         }
-        Vector2 result1 = UReact.ValueConverters.UIAnchorSideValueConverter.Convert(_uiAnchor.relativeOffset, _uiAnchor.side, side);
-        result1.x *= ScreenWidth;
-        result1.y *= ScreenHeight;
-        return result1;
+        Vector2 offset = UReact.ValueConverters.UIAnchorSideValueConverter.Convert(_uiAnchor.relativeOffset, _uiAnchor.side, side);
+        offset.x *= ScreenWidth;
+        offset.y *= ScreenHeight;
+        return offset;
     }
 
     /// <summary>
