@@ -325,8 +325,8 @@ public class Level : View
             SM.Deactivate();
         }
 
-        // The right arrow is hidden at level 20.
-        if (GameContext.Instance.Level == 20)
+        // The right arrow is hidden at the last level.
+        if (GameContext.Instance.Level == GameContext.LevelMAX)
         {
             RightBtn.Deactivate();
         }
@@ -401,7 +401,7 @@ public class Level : View
 
 		InMainCard = false;
 
-        if (GameContext.Instance.Level == 20)
+        if (GameContext.Instance.Level == GameContext.LevelMAX)
         {
             RightBtn.Deactivate();
         }
@@ -510,7 +510,7 @@ public class Level : View
 
             GameContext.Instance.PrevLevel();
 
-            if (GameContext.Instance.Level == 20)
+            if (GameContext.Instance.Level == GameContext.LevelMAX)
             {
                 RightBtn.Deactivate();
             }
@@ -579,7 +579,7 @@ public class Level : View
 
 		InMainCard = false;
 
-        if (GameContext.Instance.Level == 20)
+        if (GameContext.Instance.Level == GameContext.LevelMAX)
         {
             RightBtn.Deactivate();
         }
