@@ -38,7 +38,7 @@ public class MapCacheManager : MonoBehaviour
         get
         {
             // In edit mode Awake has not run, so the instance is found through the object named
-            // "__MapCache". Get2 and Put use the same name in their paths.
+            // "__MapCache". GetPooled and Put use the same name in their paths.
             if (!Application.isPlaying)
             {
                 return GameObject.Find("__MapCache").GetComponent<MapCacheManager>();
@@ -127,7 +127,7 @@ public class MapCacheManager : MonoBehaviour
         cache.transform.localEulerAngles = Vector3.zero;
 
         // In low mode nothing refills MaxPartNums here. Only the top and floor holders are made,
-        // and Get1 loads pieces on demand.
+        // and GetLow loads pieces on demand.
         if (IsLow)
         {
             
@@ -236,7 +236,6 @@ public class MapCacheManager : MonoBehaviour
         // The name is the first character plus the letters and digits after it. "#" gives X, and
         // "!" or "?" gives Y with IsPositive true or false; "?" wins if both appear. For example,
         // "A01#1!1.1" gives A01, X 1, Y 1.1.
-        var c = str[0];
         var i = 0;
 
         for (i = 1; i < str.Length; i++)
@@ -316,16 +315,14 @@ public class MapCacheManager : MonoBehaviour
 
         // Prefix and Suffix pad every map with empty slots, and the Suffix ends with the E01
         // piece.
-        var ps = Prefix + "," + Maps.Trim() + "," + Suffix;
+        var maps = Prefix + "," + Maps.Trim() + "," + Suffix;
 
         // Empty tokens, from a comma at either end of Maps or an empty Maps, are dropped.
-        List<string> Playgrounds = ps.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        List<string> lines = maps.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).ToList();
 
-        bool bottom = true;
-
-        for (int i = 0; i < Playgrounds.Count; i++)
+        for (int i = 0; i < lines.Count; i++)
         {
-            string str = Playgrounds[i];
+            string str = lines[i];
 
             if (str == "_")
             {
@@ -349,17 +346,10 @@ public class MapCacheManager : MonoBehaviour
                     // Pieces stacked with '|' share the same Index.
                     var part = handlePart(current[j], i);
 
-                    if (part.Name.Contains("H"))
-                    {
-                        bottom = !bottom;
-                    }
-
                     tempParts.Add(part);
                 }
 
                 Parts.AddRange(tempParts);
-
-                var a = tempParts.Where(e => e.IsPositive).OrderByDescending(e => e.Y).FirstOrDefault();
             }
             else
             {
@@ -372,11 +362,6 @@ public class MapCacheManager : MonoBehaviour
                 {
                     var part = handlePart(str, i);
 
-                    if (part.Name.Contains("H"))
-                    {
-                        bottom = !bottom;
-                    }
-
                     Parts.Add(part);
                 }
             }
@@ -387,7 +372,7 @@ public class MapCacheManager : MonoBehaviour
     /// In low mode, top and floor are fresh copies placed under their holders. Other pieces load
     /// from Styles2 with no parent and keep the "(Clone)" name, because Put destroys them.
     /// </summary>
-    GameObject Get1(string name)
+    GameObject GetLow(string name)
     {
         if (name == "top")
         {
@@ -430,7 +415,7 @@ public class MapCacheManager : MonoBehaviour
     /// Returns the first copy under the holder whose tag equals the piece name, or null. The copy
     /// stays attached, so the caller must reparent it or the next call returns it again.
     /// </summary>
-    GameObject Get2(string name)
+    GameObject GetPooled(string name)
     {
         var parent = GameObject.Find("__MapCache/cache/" + name);
 
@@ -438,8 +423,7 @@ public class MapCacheManager : MonoBehaviour
         {
             if (parent.transform.GetChild(j).parent == parent.transform && parent.transform.GetChild(j).CompareTag(name))
             {
-                var go = parent.transform.GetChild(j).gameObject;
-                return go;
+                return parent.transform.GetChild(j).gameObject;
             }
         }
 
@@ -450,10 +434,10 @@ public class MapCacheManager : MonoBehaviour
     {
         if (IsLow)
         {
-            return Get1(name);
+            return GetLow(name);
         }
 
-        var go = Get2(name);
+        var go = GetPooled(name);
 
         if (go)
         {
@@ -463,8 +447,8 @@ public class MapCacheManager : MonoBehaviour
         // When the pool is empty, a new copy is made and named so that Put adds it to the pool.
         string path = "Missions/Styles1/" + name;
 
-        GameObject go2 = Resources.Load(path) as GameObject;
-        go = Instantiate(go2) as GameObject;
+        GameObject prefab = Resources.Load(path) as GameObject;
+        go = Instantiate(prefab) as GameObject;
         go.name = name;
         return go;
     }

@@ -122,8 +122,6 @@ public class MapManager : MonoBehaviour
     /// </summary>
     Part handlePart(string str, int index)
     {
-        var first = str[0];
-
         int i = 0;
         for (i = 1; i < str.Length; i++)
         {
@@ -253,15 +251,15 @@ public class MapManager : MonoBehaviour
                 Parts.AddRange(l);
 
                 //查找最高的金币
-                var temp2 = l.Where(e=>e.IsPositive).OrderByDescending(e=>e.Y).FirstOrDefault();
+                var highest = l.Where(e=>e.IsPositive).OrderByDescending(e=>e.Y).FirstOrDefault();
                 //判断是不是金币
                 if(isA)
                 {
-                    if(temp2 != null)
+                    if(highest != null)
                     {
-                        if(temp2.Name.Contains("A") || temp2.Name.Contains("B01") || temp2.Name.Contains("B03"))
+                        if(highest.Name.Contains("A") || highest.Name.Contains("B01") || highest.Name.Contains("B03"))
                         {
-                            Golds.Add(temp2);
+                            Golds.Add(highest);
                         }
                     }
                 }
@@ -375,26 +373,26 @@ public class MapManager : MonoBehaviour
         if (MapCacheManager.Instance && MapCacheManager.Instance.IsLow)
         {
             List<Part> temp = new List<Part>();
-            bool b = true;
+            bool keep = true;
 
-            var num = 0;
+            var pieceCount = 0;
             for(int i = 0; i < Parts.Count; i++)
             {
                 Part p = Parts[i];
 
                 if(Parts[i].Name != "_")
                 {
-                    num++;
+                    pieceCount++;
                 }
 
-                if(num > 70)
+                if(pieceCount > 70)
                 {
-                    b = false;
+                    keep = false;
                 }
 
                 if(MapCacheManager.Instance && MapCacheManager.Instance.IsLow && p.Name == "G01")
                 {
-                    b = false;
+                    keep = false;
                 }
 
                 if (MapCacheManager.Instance && MapCacheManager.Instance.IsLow && p.Name == "E01")
@@ -405,7 +403,7 @@ public class MapManager : MonoBehaviour
                     break;
                 }
 
-                if (b)
+                if (keep)
                 {
                     temp.Add(p);
                 }
