@@ -403,13 +403,7 @@ public class Game : View
 		}
 		if(ViewSwitcher.GetSwitcher("VSwitcher").CurrentViewId != "Game")
 			yield break;
-		if(CubeManager.Instance.IsPractice && CubeManager.Instance.State != GameState.Success)
-		{
-			OnViewEnabled();
-		}else
-		{
-			OnViewEnabled();
-		}
+		OnViewEnabled();
 		// An ad after a failure needs both the timer's permission and a loaded ad; switching to
 		// Pause first keeps the game stopped behind it.
 		if(GameFailTimer.Instance && GameFailTimer.Instance.IsShowAd() && AndroidJavaManager.IsFullScreenSmallIsReady())

@@ -53,12 +53,11 @@ public class Newcube : View
 			cube.Hide ();
 		} else {
 			GameObject res = Resources.Load ("Cube/Cube") as GameObject;
-			GameObject yy = Instantiate (res) as GameObject;
-			yy.transform.parent = Cube.transform;
-			yy.transform.localPosition = Vector3.zero;
-			yy.transform.localRotation = Quaternion.identity;
-			yy.transform.localScale = Vector3.one;
-			cube = yy;
+			cube = Instantiate (res) as GameObject;
+			cube.transform.parent = Cube.transform;
+			cube.transform.localPosition = Vector3.zero;
+			cube.transform.localRotation = Quaternion.identity;
+			cube.transform.localScale = Vector3.one;
 			cube.Hide ();
 			GameObject b = Resources.Load ("Cube/Bang") as GameObject;
 			bang = Instantiate (b) as GameObject;
@@ -110,7 +109,6 @@ public class Newcube : View
 		// sharedMaterial is shared by every object using it, so this resets _MaskPower for all of
 		// them, not just this copy.
 		cubeBox.renderer.sharedMaterial.SetFloat ("_MaskPower", 0);
-		CubeModel m = ActiveStore.ASModel<CubeModel>.Repository.Where (e => e.ID == ItemInfo.id).First ();
 		IsAnimRotate = false;
 		NewCubeLabel.Deactivate ();
 		GoLevel.Deactivate ();
@@ -155,8 +153,8 @@ public class Newcube : View
 	/// </summary>
 	CubeInfoPart GetCube ()
 	{
-		int num = StaticStore<CubeInfo>.Load ().Infos.Select (e => e.weight).Sum ();
-		int i = UnityEngine.Random.Range (1, num + 1);
+		int totalWeight = StaticStore<CubeInfo>.Load ().Infos.Select (e => e.weight).Sum ();
+		int i = UnityEngine.Random.Range (1, totalWeight + 1);
 		int j = 0;
 		for (int k = 0; k < StaticStore<CubeInfo>.Load ().Infos.Count; k++) {
 			j = k;
@@ -337,16 +335,16 @@ public class Newcube : View
 		RankLabel.Activate ();
 		PlayImage.Activate ();
 		SM.Activate ();
-		float aa = 1;
+		float alpha = 1;
 		while (true) {
-			Light.GetComponent<UISprite> ().alpha = aa;
+			Light.GetComponent<UISprite> ().alpha = alpha;
 			yield return null;
 			// Alpha is set before the check, so the last frame shown can be slightly below zero
 			// before the loop stops.
-			if (aa <= 0) {
+			if (alpha <= 0) {
 				break;
 			}
-			aa -= Time.deltaTime;
+			alpha -= Time.deltaTime;
 		}
 		if (SoundManager.Instance) {
 			SoundManager.Instance.PlayOneShot (SoundManager.Instance.fx_happy);

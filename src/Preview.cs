@@ -24,9 +24,8 @@ public class Preview : View
 				DestroyImmediate (Cube);
 			}
 			GameObject res = Resources.Load ("Cube/" + GameContext.Instance.PreviewCubeId) as GameObject;
-			GameObject yy = Instantiate (res) as GameObject;
-			yy.SetParent (CubeParent.gameObject);
-			Cube = yy;
+			Cube = Instantiate (res) as GameObject;
+			Cube.SetParent (CubeParent.gameObject);
 		}
 		
 		// Same width-based scale as the reward box: sqrt(width / 480 * 1.2).

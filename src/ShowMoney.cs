@@ -43,7 +43,7 @@ public class ShowMoney : View
 		}
         SetValue(() => Count, MoneyModel.Instance.Golds);
         CountLabel.Text = MoneyModel.Instance.Golds.ToString();
-		CountLabel.GetComponent<UILabel>().text = CountLabel.Text.ToString();
+		CountLabel.GetComponent<UILabel>().text = CountLabel.Text;
     }
 
     public void Double()
