@@ -39,7 +39,7 @@ public class CubeManager : MonoBehaviour
     /// The stack is ordered by run progress, so the top entry is the latest checkpoint reached in
     /// practice mode.
     /// </summary>
-    public Stack<RevicePoint> RevivePoints = new Stack<RevicePoint>();
+    public Stack<RevivePoint> RevivePoints = new Stack<RevivePoint>();
     public GameObject RevivePointParent;
     public float RevivePointTime;
 
@@ -344,7 +344,7 @@ public class CubeManager : MonoBehaviour
                 });
                 RevivePoints.Clear();
                 // Counts the retry. A fresh start below resets this to 1.
-                GameContext.Instance.Attempes++;
+                GameContext.Instance.Attempts++;
 
                 if (SoundManager.Instance)
                     SoundManager.Instance.StopAll ();
@@ -382,7 +382,7 @@ public class CubeManager : MonoBehaviour
                 SoundManager.Instance.SelectSceneMusic ();
             if (SoundManager.Instance)
                 SoundManager.Instance.PlayCurrentSceneMusic ();
-            GameContext.Instance.Attempes = 1;
+            GameContext.Instance.Attempts = 1;
             if (ShowMoney.Current)
                 ShowMoney.Current.Double();
             if (GameFailTimer.Instance)
@@ -633,7 +633,7 @@ public class CubeManager : MonoBehaviour
     {
         if (RevivePoints.Count > 1 && RevivePoints.Peek().Point)
         {
-            RevicePoint rp = RevivePoints.Pop();
+            RevivePoint rp = RevivePoints.Pop();
             // 0.6 above the marker keeps the block just clear of it.
             transform.position = RevivePoints.Peek().Point.transform.position + new Vector3(0, 0.6f, 0);
             ChangeGP(RevivePoints.Peek().GP);
@@ -644,7 +644,7 @@ public class CubeManager : MonoBehaviour
         {
             if (RevivePoints.Count > 0)
             {
-                RevicePoint rp = RevivePoints.Pop();
+                RevivePoint rp = RevivePoints.Pop();
                 DestroyImmediate(rp.Point);
             }
             transform.position = new Vector3(0, 0.5f, 0);
@@ -658,7 +658,6 @@ public class CubeManager : MonoBehaviour
     {
         if (RevivePoints.Count > 0 && RevivePoints.Peek().Point)
         {
-            RevicePoint rp = RevivePoints.Peek();
             transform.position = RevivePoints.Peek().Point.transform.position + new Vector3(0, 0.6f, 0);
             ChangeGP(RevivePoints.Peek().GP);
         }
@@ -758,7 +757,7 @@ public class CubeManager : MonoBehaviour
                         if (Mathf.Abs(mi.TS[i].transform.position.z - this.transform.position.z) < 0.5f)
                         {
                             bool created = false;
-                            foreach (RevicePoint rp in RevivePoints)
+                            foreach (RevivePoint rp in RevivePoints)
                             {
                                 // Throws if a checkpoint object has been destroyed, for example
                                 // after ClearRevivePoints.
@@ -785,7 +784,7 @@ public class CubeManager : MonoBehaviour
                             // practice ends.
                             if (IsPlaying && IsPractice)
                             {
-                                RevicePoint rp = RevicePoint.Gen(GP, mi.TS[i].transform.position, RevivePointParent);
+                                RevivePoint rp = RevivePoint.Gen(GP, mi.TS[i].transform.position, RevivePointParent);
                                 RevivePoints.Push(rp);
                                 rp.Point.GetComponent<RevivePointManager>().T = mi.TS[i];
                             }

@@ -389,7 +389,7 @@ public class Game : View
         }else if(!isShowNewBest && !GameContext.Instance.IsTut && !CubeManager.Instance.IsPractice)
 		{
 			BufferTime.Activate();
-			SetValue<string>(()=>bufferTime,"Attempts:"+GameContext.Instance.Attempes);
+			SetValue<string>(()=>bufferTime,"Attempts:"+GameContext.Instance.Attempts);
 		}
 		yield return new WaitForSeconds(1);
 		BufferTime.Deactivate();

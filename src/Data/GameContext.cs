@@ -45,7 +45,7 @@ public class GameContext : ActiveStore.ASModel<GameContext>
 	[JsonIgnore] public bool IsTut;
 	[JsonIgnore] public bool IsStopTouchInGame;
 	[JsonIgnore] public float CurrentProgress;
-	[JsonIgnore] public int Attempes;
+	[JsonIgnore] public int Attempts;
 	[JsonIgnore] public string PreviewCubeId;
 	[JsonIgnore] public bool freeBuyNewCube;
 	[JsonIgnore] public bool Cheat;

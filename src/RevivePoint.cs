@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A checkpoint: the mode to restore and the marker object.
 /// </summary>
-public class RevicePoint
+public class RevivePoint
 {
     public GameObject Point;
     public GamePattern GP;
@@ -12,16 +12,16 @@ public class RevicePoint
     /// </summary>
     public static int i = 0;
 
-    public static RevicePoint Gen(GamePattern gp, Vector3 pos, GameObject parent)
+    public static RevivePoint Gen(GamePattern gp, Vector3 pos, GameObject parent)
     {
-        RevicePoint rp = new RevicePoint();
+        RevivePoint rp = new RevivePoint();
         rp.GP = gp;
         GameObject prefab = Resources.Load("Effect/RevivePoint") as GameObject;
         GameObject go = Object.Instantiate(prefab) as GameObject;
         go.transform.position = pos;
         go.transform.parent = parent.transform;
-        go.name = "RevivePoint_" + RevicePoint.i;
-        RevicePoint.i++;
+        go.name = "RevivePoint_" + RevivePoint.i;
+        RevivePoint.i++;
         rp.Point = go;
         return rp;
     }
