@@ -34,8 +34,8 @@ public class DynamicNavMeshAgent : MonoBehaviour
         {
             _navMeshData = value;
             List<NavTriangle> newNav = new List<NavTriangle>();
-            List<NavMesh.NavMesh.Triangle> lstIniternalTriagles = _navMeshData.GetData();
-            foreach (var t in lstIniternalTriagles)
+            List<NavMesh.NavMesh.Triangle> lstInternalTriangles = _navMeshData.GetData();
+            foreach (var t in lstInternalTriangles)
             {
                 NavTriangle ct = t.CloneNavTriangle();
                 newNav.Add(ct);
@@ -216,9 +216,9 @@ public class DynamicNavMeshAgent : MonoBehaviour
     }
     void OnDrawGizmos()
     {
-        this.DrawFath();
+        this.DrawPath();
     }
-    private void DrawFath()
+    private void DrawPath()
     {
         if (IsShowPath && path != null && path.Count > 1)
         {
